@@ -83,6 +83,10 @@ namespace UnityEngine
             return default;
         }
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
+        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+
         public T AddComponent<T>() where T : Component, new()
         {
             var c = new T();
@@ -105,6 +109,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
     }
 
@@ -141,6 +146,10 @@ namespace UnityEngine
             if (parent != null) parent.children.Add(this);
             else Engine.roots.Add(gameObject);
         }
+
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public void SetParent(Transform newParent) => SetParentInternal(newParent);
 
         public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
 
@@ -255,7 +264,7 @@ namespace UnityEngine
             MethodInfo m = Method(b.GetType(), name);
             if (m == null) return;
             try { m.Invoke(b, null); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            catch (TargetInvocationException e) { Log($"[exception] {b.GetType().Name}.{name}: {e.InnerException}"); }
         }
 
         internal static void AddTimer(MonoBehaviour owner, string method, float delay, float rate) =>
