@@ -168,7 +168,7 @@ public class GameManager : MonoBehaviour
 		if (bPlayMode)
 		{
 			// Setting에서 BGM Off상태이면 리턴
-			if (PlayerPrefs.GetInt("iBgm") == (int)eOnOff.Off)
+			if (PlayerPrefs.GetInt("iBgm") != (int)eOnOff.On)
 				return;
 
 			audioBGM.loop = true;
@@ -284,7 +284,7 @@ public class GameManager : MonoBehaviour
 	public void EffectSoundPlay(string name)
 	{
 		// Setting에서 Effect Off상태이면 리턴
-		if (PlayerPrefs.GetInt("iEffect") == (int)eOnOff.Off)
+		if (PlayerPrefs.GetInt("iEffect") != (int)eOnOff.On)
 			return;
 
 		// 버튼
