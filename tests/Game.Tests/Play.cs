@@ -21,14 +21,31 @@ static class Play
     public static string NewPrefs() => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
 
     /// <summary>Starts the host, types the commands and returns what it printed.</summary>
-    public static string Run(string commands, string prefs = null, string culture = "en-US")
+    public static string Run(string commands, string prefs = null, string culture = "en-US") => new Session(prefs, culture).Do(commands);
+
+    /// <summary>One run of the host that the test goes on typing into.</summary>
+    public class Session
     {
-        CultureInfo.CurrentUICulture = new CultureInfo(culture);
-        var output = new StringWriter();
-        new Host(Data, prefs, output).Run(new StringReader(commands.Replace("; ", "\n")));
-        Assert.DoesNotContain("[exception]", output.ToString());
-        Assert.DoesNotContain("error:", output.ToString());
-        return output.ToString();
+        readonly Host host;
+        readonly StringWriter output = new StringWriter();
+        int seen;
+
+        public Session(string prefs = null, string culture = "en-US")
+        {
+            CultureInfo.CurrentUICulture = new CultureInfo(culture);
+            host = new Host(Data, prefs, output);
+        }
+
+        /// <summary>Types the commands ("; " between them) and returns what they printed.</summary>
+        public string Do(string commands)
+        {
+            host.Run(new StringReader(commands.Replace("; ", "\n")));
+            string printed = output.ToString().Substring(seen);
+            seen = output.GetStringBuilder().Length;
+            Assert.DoesNotContain("[exception]", printed);
+            Assert.DoesNotContain("error:", printed);
+            return printed;
+        }
     }
 
     /// <summary>A prefs file after a first launch, with the given keys set on top.</summary>
