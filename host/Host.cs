@@ -73,7 +73,9 @@ public class Host
             line = line.Trim();
             if (line == "quit") break;
             if (line.Length == 0) continue;
-            int frames = 1;
+            // The screen is read once its frame has run, so it shows what that frame drew.
+            if (line == "screen") Engine.Step(FrameTime);
+            int frames = line == "screen" ? 0 : 1;
             try { frames = Execute(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
             catch (Exception e) { output.WriteLine("error: " + (e is TargetInvocationException t ? t.InnerException : e).Message); }
             for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Step(FrameTime);
@@ -121,7 +123,7 @@ public class Host
                     foreach (GameObject go in Engine.Tree(root).Where(g => g.activeInHierarchy))
                         foreach (Text text in go.GetComponents<Text>().Where(t => t.enabled))
                             output.WriteLine(PathOf(go) + " = " + text.text.Replace("\n", "\\n"));
-                return 1;
+                return 0;
             default:
                 throw new Exception("unknown command " + a[0]);
         }

@@ -58,12 +58,8 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             // The saved string is split on underscores; field 1 holds the mode, field 2 the set,
             // and field 3 the level index.
             string[] sSaveData = PlayerPrefs.GetString("sSaveData").Split('_');
-            // Either the mode or the set matching is enough to show the save marker.
-            if(GameManager.Instance.iMode.ToString() == sSaveData[1])
-            {
-                bCheck = true;
-            }
-            if(GameManager.Instance.iSet.ToString() == sSaveData[2])
+            // The save marker shows only when both the mode and the set match.
+            if(GameManager.Instance.iMode.ToString() == sSaveData[1] && GameManager.Instance.iSet.ToString() == sSaveData[2])
             {
                 bCheck = true;
             }

@@ -209,17 +209,8 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                     // Saved data is split on underscores; item 1 is the mode, 2 the chapter, 3 the
                     // stage and 4 the section.
                     string[] temp = PlayerPrefs.GetString("sSaveData").Split(new char[] { '_' });
-                    // A match on any one of mode, chapter or stage is enough to show the save
-                    // icon.
-                    if (GameManager.Instance.iMode.ToString() == temp[1])
-                    {
-                        bSave = true;
-                    }
-                    if (GameManager.Instance.iChap.ToString() == temp[2])
-                    {
-                        bSave = true;
-                    }
-                    if (GameManager.Instance.iStage.ToString() == temp[3])
+                    // The save icon shows only when the mode, the chapter and this stage all match.
+                    if (GameManager.Instance.iMode.ToString() == temp[1] && GameManager.Instance.iChap.ToString() == temp[2] && iPage.ToString() == temp[3])
                     {
                         bSave = true;
                     }
