@@ -91,11 +91,9 @@ public class CanvasHowTo : MonoBehaviour
 				"Fill one space\n" +
 				"Select the v button and click the box.";
 
-			// The concatenation gives "Select thev  button", unlike the Korean text for the same
-			// page.
 			pageList [2].transform.Find ("Text2").GetComponent<Text> ().text =
 				"Fill multiple spaces\n" +
-				"Select the" + "v " + " button and drag the box.";
+				"Select the " + "v" + " button and drag the box.";
 			//////////////////////////////////////////////////////
 			pageList [3].transform.Find ("Text1").GetComponent<Text> ().text =
 				"Marking x\n" +

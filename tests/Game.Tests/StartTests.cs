@@ -61,6 +61,7 @@ public class StartTests
         Assert.Equal(new[] { false, false, false, false, false, true }, howTo.pageList.ConvertAll(p => p.activeSelf));
         Assert.Equal(new[] { 0.2f, 0.2f, 0.2f, 0.2f, 0.2f, 1f }, howTo.dotList.ConvertAll(d => d.color.a));
         Assert.Equal("On a small map, try using the keypad, zoom mode, and pen.", howTo.pageList[5].transform.Find("Text").GetComponent<Text>().text);
+        Assert.Equal("Fill multiple spaces\nSelect the v button and drag the box.", howTo.pageList[2].transform.Find("Text2").GetComponent<Text>().text);
         Play.Run("wait 2.1; call MainSceneController ClickedBtnHowTo; call popHowTo PageMoveRight; call popHowTo ClickedBtnClose");
         Assert.False(Host.Find("popHowTo").activeSelf);
         Assert.False(Host.Find("popHowTo/pageList_2").activeSelf);
