@@ -183,9 +183,9 @@ public class Host
             while (end < to && lines[end].depth > lines[i].depth) end++;
             string text = lines[i].text;
             Match repeat = Regex.Match(text.Split(' ')[0], @"\{([^}]*)\}");
-            string[] values = !repeat.Success ? new[] { "" } : Regex.IsMatch(repeat.Groups[1].Value, @"^\d+-\d+$")
-                ? Enumerable.Range(int.Parse(repeat.Groups[1].Value.Split('-')[0]), int.Parse(repeat.Groups[1].Value.Split('-')[1]) - int.Parse(repeat.Groups[1].Value.Split('-')[0]) + 1).Select(n => n.ToString()).ToArray()
-                : repeat.Groups[1].Value.Split('|');
+            Match range = Regex.Match(repeat.Groups[1].Value, @"^(\d+)-(\d+)$");
+            string[] values = !repeat.Success ? new[] { "" } : !range.Success ? repeat.Groups[1].Value.Split('|')
+                : Enumerable.Range(int.Parse(range.Groups[1].Value), int.Parse(range.Groups[2].Value) - int.Parse(range.Groups[1].Value) + 1).Select(n => n.ToString()).ToArray();
             for (int n = 0; n < values.Length; n++)
             {
                 string line = repeat.Success ? text.Remove(repeat.Index, repeat.Length).Insert(repeat.Index, values[n]) : text;
