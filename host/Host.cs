@@ -132,12 +132,17 @@ public class Host
     static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
     /// <summary>An object by name (the nearest to the first root) or by a path whose first part is such a name.</summary>
-    public static GameObject Find(string path)
+    public static GameObject Find(string path) => Lookup(null, path, Engine.Roots) ?? throw new Exception("no object " + path);
+
+    /// <summary>The first part of the path nearest to from (then to the first root), and the rest below it.</summary>
+    static GameObject Lookup(GameObject from, string path, IEnumerable<GameObject> roots)
     {
         string[] parts = path.Split('/', 2);
-        GameObject go = Engine.Roots.Select(r => Nearest(r, parts[0])).FirstOrDefault(g => g != null);
+        GameObject go = null;
+        for (Transform t = from?.transform; t != null && go == null; t = t.parent) go = Nearest(t.gameObject, parts[0]);
+        go ??= roots.Select(r => Nearest(r, parts[0])).FirstOrDefault(g => g != null);
         if (go != null && parts.Length > 1) go = go.transform.Find(parts[1])?.gameObject;
-        return go ?? throw new Exception("no object " + path);
+        return go;
     }
 
     /// <summary>Breadth first below (and at) from, so the nearest object of that name wins.</summary>
@@ -251,12 +256,7 @@ public class Host
 
     static object Resolve(GameObject from, string path, Type type, List<GameObject> roots)
     {
-        string[] parts = path.Split('/', 2);
-        GameObject go = null;
-        for (Transform t = from.transform; t != null && go == null; t = t.parent) go = Nearest(t.gameObject, parts[0]);
-        go ??= roots.Select(r => Nearest(r, parts[0])).FirstOrDefault(g => g != null);
-        if (go != null && parts.Length > 1) go = go.transform.Find(parts[1])?.gameObject;
-        if (go == null) return null;
-        return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+        GameObject go = Lookup(from, path, roots);
+        return go == null || type == typeof(GameObject) ? go : go.GetComponent(type);
     }
 }

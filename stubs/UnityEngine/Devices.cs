@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -106,19 +107,19 @@ namespace UnityEngine
     public class Animator : MonoBehaviour
     {
         public readonly Dictionary<string, List<(string method, float delay)>> clipEvents = new Dictionary<string, List<(string, float)>>();
-        string pending;
+        readonly Queue<string> pending = new Queue<string>();
 
         public void SetTrigger(string name)
         {
             if (!clipEvents.TryGetValue(name, out var events)) return;
-            foreach ((string method, float delay) in events)
+            foreach ((string method, float delay) in events.OrderBy(e => e.delay))
             {
-                pending = method;
+                pending.Enqueue(method);
                 Invoke(nameof(FireEvent), delay);
             }
         }
 
-        void FireEvent() => gameObject.SendMessage(pending);
+        void FireEvent() => gameObject.SendMessage(pending.Dequeue());
     }
 
     public struct GradientColorKey

@@ -118,7 +118,7 @@ public class NormalTests
         var s = new Play.Session(Play.Booted(("iHelpPop", 0)));
         string screen = s.Do("wait 2.1; call MainSceneController NoramlBtnCllick; call Sub11Manager SelectSetBtn Set_1; mouse up list_1/ListOne_2; screen");
         Assert.Contains("goHelpPop/pageList_1/Text1 = 'Picross' is a game", screen);
-        Assert.Equal(new[] { "4", "8", "8", "3 3" }, Board.leftNum.GetComponentsInChildrenTexts().Take(4));
+        Assert.Equal(new[] { "4", "8", "8", "3 3" }, ClueTexts(Board.leftNum).Take(4));
         Assert.Equal(5, Host.Find("goLife").transform.childCount);
         Transform lines = Host.Find("goLineBg").transform;
         Assert.Equal(22, lines.childCount);
@@ -283,17 +283,17 @@ public class NormalTests
     [Fact]
     public void Hints_FillTwoFourOrSixCellsAtMostThreeTimesAndTheAnimationParks()
     {
-        foreach ((int stage, int per) in new[] { (2, 2), (12, 4), (22, 6) })
+        Play.Session s = null;
+        foreach ((int stage, int per) in new[] { (12, 4), (22, 6), (2, 2) })
         {
-            var s = Open(1, stage);
+            s = Open(1, stage);
             s.Do("call GameSceneManager BtnClickHint");
             Assert.Equal((per, "2"), (Board.iRcount, Play.Get<Text>("goHint/HintNum").text));
             Assert.NotEqual(-600f, Host.Find("hintAni_1").transform.localPosition.x);
             s.Do("wait 0.6");
             Assert.Equal(-600f, Host.Find("hintAni_1").transform.localPosition.x);
         }
-        var t = Open(1, 2);
-        t.Do("call GameSceneManager BtnClickHint; call GameSceneManager BtnClickHint; call GameSceneManager BtnClickHint; call GameSceneManager BtnClickHint");
+        s.Do("call GameSceneManager BtnClickHint; call GameSceneManager BtnClickHint; call GameSceneManager BtnClickHint");
         Assert.Equal((6, 3, "0"), (Board.iRcount, Board.iUseHint, Play.Get<Text>("goHint/HintNum").text));
     }
 
@@ -327,19 +327,12 @@ public class NormalTests
         s.Do(Solve(45) + "; wait 0.1");
         Vector3 angles = Host.Find("CameraTarget").transform.eulerAngles;
         // The rig at (0, 5, -10) looks at the origin: down by atan(5/10), straight ahead.
-        Assert.Equal((26.565f, 0f), (angles.x, angles.y), new Tolerance());
+        Assert.Equal(26.565, angles.x, tolerance: 0.01);
+        Assert.Equal(0, angles.y, tolerance: 0.01);
     }
 
-    class Tolerance : IEqualityComparer<(float, float)>
-    {
-        public bool Equals((float, float) a, (float, float) b) => System.Math.Abs(a.Item1 - b.Item1) < 0.01 && System.Math.Abs(a.Item2 - b.Item2) < 0.01;
-        public int GetHashCode((float, float) a) => 0;
-    }
-}
-
-static class TextExtensions
-{
-    public static IEnumerable<string> GetComponentsInChildrenTexts(this GameObject go) =>
-        Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).Find("NumText").GetComponent<Text>().text)
+    /// <summary>The clue numbers of each line, without their colour tags.</summary>
+    static IEnumerable<string> ClueTexts(GameObject numbers) =>
+        Enumerable.Range(0, numbers.transform.childCount).Select(i => numbers.transform.GetChild(i).Find("NumText").GetComponent<Text>().text)
             .Select(t => System.Text.RegularExpressions.Regex.Replace(t, "<[^>]*>", ""));
 }

@@ -14,12 +14,16 @@ public class RuleTests
         Assert.Equal(new float?[] { 0.5f, 1, 2, null, null }, list.Select(e => e?.m_fTimeSec));
     }
 
-    static List<int> Satisfied(int[] clues, int[] runs, int[] starts, int length)
+    /// <summary>A board that is never woken: CheckNumEnd reads no scene.</summary>
+    static GameSceneManager Board()
     {
         var go = new GameObject("board");
         go.SetActive(false);
-        return go.AddComponent<GameSceneManager>().CheckNumEnd(clues.ToList(), runs.ToList(), starts.ToList(), length);
+        return go.AddComponent<GameSceneManager>();
     }
+
+    static List<int> Satisfied(int[] clues, int[] runs, int[] starts, int length) =>
+        Board().CheckNumEnd(clues.ToList(), runs.ToList(), starts.ToList(), length);
 
     [Fact]
     public void CheckNumEnd_MatchesARunToAClueOnlyWithRoomForTheOthers()
@@ -37,9 +41,7 @@ public class RuleTests
     {
         Assert.Equal(new[] { 0, 1 }, Satisfied(new[] { 1, 1 }, new[] { 1, 1 }, new[] { 0, 2 }, 5));
         var clues = new List<int> { 1, 1 };
-        var go = new GameObject("board");
-        go.SetActive(false);
-        go.AddComponent<GameSceneManager>().CheckNumEnd(clues, new List<int> { 1 }, new List<int> { 0 }, 5);
+        Board().CheckNumEnd(clues, new List<int> { 1 }, new List<int> { 0 }, 5);
         Assert.Equal(new[] { 1, 1 }, clues);
     }
 }
