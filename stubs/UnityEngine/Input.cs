@@ -1,5 +1,5 @@
-// Stand-in for the engine's input, camera and 2D physics: the host sets the pointer, keys and
-// touches of one frame; the camera maps screen to world one to one.
+// Stand-in for the engine's input, camera and 2D physics: the host sets the pointer and the keys
+// of one frame and puts fingers down and lifts them; the camera maps screen to world one to one.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,10 +27,26 @@ namespace UnityEngine
 
         /// <summary>The host presses a key for the coming frame.</summary>
         public static void PressKey(KeyCode key) => keysDown.Add(key);
-        /// <summary>The host adds a touch for the coming frame.</summary>
-        public static void AddTouch(Touch touch) => touches.Add(touch);
+        /// <summary>
+        /// The host puts a finger down (Began), which stays (Stationary) in the frames after, or
+        /// lifts the finger at the touch's position (Ended, for the coming frame only).
+        /// </summary>
+        public static void AddTouch(Touch touch)
+        {
+            int finger = touches.FindIndex(t => t.position.x == touch.position.x && t.position.y == touch.position.y);
+            if (touch.phase == TouchPhase.Ended && finger >= 0) touches[finger] = touch;
+            else touches.Add(touch);
+        }
 
         internal static void EndFrame()
+        {
+            keysDown.Clear();
+            touches.RemoveAll(t => t.phase == TouchPhase.Ended);
+            for (int i = 0; i < touches.Count; i++) touches[i] = new Touch { position = touches[i].position, phase = TouchPhase.Stationary };
+        }
+
+        /// <summary>Lifts every finger without a frame: a fresh process for the next run.</summary>
+        internal static void Reset()
         {
             keysDown.Clear();
             touches.Clear();

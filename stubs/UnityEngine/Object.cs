@@ -223,7 +223,7 @@ namespace UnityEngine
             time = 0;
             pendingScene = null;
             QuitRequested = false;
-            Input.EndFrame();
+            Input.Reset();
         }
 
         public static IEnumerable<GameObject> Tree(GameObject go)

@@ -241,8 +241,8 @@ public class NormalTests
         Assert.Equal((10, 10), (Board.iMoveX, Board.iMoveY));
         s.Do("touch began Btn_R; wait 0.4; touch ended Btn_R; wait 0.5");
         Assert.Equal(3, Board.iMoveX);
-        s.Do("touch began Btn_D; touch ended Btn_D; touch began Btn_R; touch ended Btn_R; touch began Btn_V; touch began Btn_R; touch ended Btn_R; touch ended Btn_V");
-        Assert.Equal(("2,1,1", "2,1,1"), (Cell(s, 0, 3), Cell(s, 0, 4)));
+        s.Do("touch began Btn_D; touch ended Btn_D; touch began Btn_R; touch ended Btn_R; touch began Btn_V; touch began Btn_R; touch ended Btn_R; touch began Btn_R; touch ended Btn_R; touch ended Btn_V");
+        Assert.Equal(("2,1,1", "2,1,1", "2,1,1"), (Cell(s, 0, 3), Cell(s, 0, 4), Cell(s, 0, 5)));
         // A tap on the board only moves the cursor.
         s.Do(Tap(5, 5, 45));
         Assert.Equal(("1,1,0", 6, 6), (Cell(s, 5, 5), Board.iMoveX, Board.iMoveY));
