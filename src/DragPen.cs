@@ -90,7 +90,7 @@ public class DragPen : MonoBehaviour,IBeginDragHandler,IDragHandler
         vecRp = rt.localPosition;
         // Leaving the board by more than 50 units switches to cursor-only mode for the rest of
         // this drag, so releasing will not fill cells.
-        if (vecRp.x <= -50 || vecRp.y >= 50 || vecRp.y <= -gm.iBgSize - 50)
+        if (vecRp.x <= -50 || vecRp.x >= gm.iBgSize + 50 || vecRp.y >= 50 || vecRp.y <= -gm.iBgSize - 50)
         {
             //key 패드로 변경
             sMode = "M";

@@ -758,9 +758,8 @@ public class GameSceneManager : MonoBehaviour
         else
             vecPos = goLineBg.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 
-        // The drag may go up to 50 pixels outside the board before it is cancelled. The right edge
-        // is not tested and is clamped below instead.
-        if (vecPos.x <= -50 || vecPos.y >= 50 || vecPos.y <= -iBgSize - 50)
+        // The drag may go up to 50 pixels outside the board before it is cancelled.
+        if (vecPos.x <= -50 || vecPos.x >= iBgSize + 50 || vecPos.y >= 50 || vecPos.y <= -iBgSize - 50)
         {
             SetDefaultDrag();
             return;

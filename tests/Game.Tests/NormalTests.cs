@@ -150,9 +150,10 @@ public class NormalTests
         Assert.Equal("1,2,0", Cell(s, 0, 0));
         Assert.Equal("<color=#666941>4</color>", Board.listLeftNum[0].transform.Find("NumText").GetComponent<Text>().text);
         Assert.Equal(0.2f, Board.listLeftNum[0].GetComponent<Image>().color.a, 3);
-        // A drag that leaves the board changes nothing; X mode marks one cell.
+        // A drag that leaves the board, on the left or the right, changes nothing; X mode marks one cell.
         s.Do(At(1, 2, 45) + "; mouse down boardObj; pointer -100 -60; mouse drag boardObj; mouse up boardObj");
-        Assert.Equal("1,1,1", Cell(s, 1, 2));
+        s.Do(At(1, 2, 45) + "; mouse down boardObj; pointer 600 -60; mouse drag boardObj; mouse up boardObj");
+        Assert.Equal(("1,1,1", "1,1,0"), (Cell(s, 1, 2), Cell(s, 1, 9)));
         s.Do("mouse down Btn_X; " + Tap(1, 0, 45));
         Assert.Equal("1,2,0", Cell(s, 1, 0));
         Assert.Equal(0, Board.iWNum);
@@ -261,6 +262,9 @@ public class NormalTests
         Assert.Equal(("1,1,1", 3), (Cell(s, 7, 2), Board.iMoveX));
         s.Do("pointer 75 -225; mouse down Pen_V; drag begin Pen_V; pointer 15 -225; drag move Pen_V; mouse up Pen_V");
         Assert.Equal(new[] { "2,1,1", "2,1,1", "2,1,1", "1,1,1" }, Enumerable.Range(0, 4).Select(c => Cell(s, 7, c)));
+        // Taken far past the right edge, the mark handle only moves the cursor.
+        s.Do("pointer 15 -225; mouse down Pen_V; drag begin Pen_V; pointer 700 -225; drag move Pen_V; drag move Pen_V; mouse up Pen_V");
+        Assert.Equal(("1,1,1", "1,1,0"), (Cell(s, 7, 4), Cell(s, 7, 5)));
         Assert.Equal(1, PlayerPrefs.GetInt("iPenMode"));
     }
 
