@@ -52,6 +52,9 @@ public class StoryTests
         Assert.Equal((true, false), (Host.Find("list_1/imgMap").activeSelf, Host.Find("list_1/imgLine").activeSelf));
         Assert.True(Host.Find("list_3/bgLock").activeSelf);
         Assert.Contains("alertPop/BgImg/Text = Please proceed to\\nthe previous STAGE first.", s.Do("call list_3 BgLockClick; screen"));
+        // A save from stage 2 of another chapter marks nothing here.
+        OpenChapter(1, ("iStoryStage", 2), ("sSaveData", "1_2_2_2_9_0_x"));
+        Assert.False(Host.Find("list_2/saveIcon").activeSelf);
     }
 
     [Fact]
