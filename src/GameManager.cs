@@ -552,11 +552,10 @@ public class GameManager : MonoBehaviour
 			{
 				if(aMapData[j][i] == 0)
 				{
-					// Random.Range with int arguments excludes the upper bound, so Count - 1 means
-					// the last collected colour is never chosen. With a single colour the call is
-					// Range(0, 0), which returns 0. An empty aColorList throws here when any cell
-					// is transparent.
-					aMapColor[j][i] = aColorList[Random.Range(0, aColorList.Count - 1)];
+					// Random.Range with int arguments excludes the upper bound, so any collected
+					// colour can be chosen. An empty aColorList throws here when any cell is
+					// transparent.
+					aMapColor[j][i] = aColorList[Random.Range(0, aColorList.Count)];
 				}
 			}
 		}

@@ -132,7 +132,7 @@ public class KeypadBtn : MonoBehaviour {
             }
 
             // Holding the button repeats the step every 0.15 s after a 0.2 s delay; OnMouseUp
-            // cancels the repeat when not zoomed.
+            // cancels the repeat.
             InvokeRepeating("AutoMoveCheck", 0.2f, .15f);
         }
         else if (sName[1] == "R" || sName[1] == "L")
@@ -188,6 +188,7 @@ public class KeypadBtn : MonoBehaviour {
 
     private void OnMouseUp()
     {
+        CancelInvoke();
         if (!gm.bTouch)
         {
             return;

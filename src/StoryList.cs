@@ -145,6 +145,7 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         iBlockSize = iMapSize / iSplit;
         Vector2 vec = new Vector2(iMapSize, iMapSize);
 
+        if (texLine != null) Destroy(texLine);
         texLine = new Texture2D(iMapSize, iMapSize, TextureFormat.ARGB32, false);
         Color[] line5 = GameManager.Instance.texAlpha.GetPixels(0, 0, iBlockSize, iBlockSize);
         // For other split counts the cover texture keeps its earlier value, or null on the first
@@ -222,6 +223,7 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
                 aClear = GameManager.Instance.getStoryClearSection();
 
+                if (tex != null) Destroy(tex);
                 tex = new Texture2D(iWidth, iWidth, TextureFormat.ARGB32, false);
                 tex.filterMode = FilterMode.Point;
                 tex.SetPixels(GameManager.Instance.texStory.GetPixels(iStartX, height - iStartY - iHeight, iWidth, iWidth));
@@ -246,8 +248,8 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                             if (bSave && cnt.ToString() == saveSection)
                             {
                                 saveIcon.SetActive(true);
-                                // Centres the icon on its cell, with the map centre as origin and
-                                // the icon 12 units above the cell centre.
+                                // Centres the icon across its cell, with the map centre as origin,
+                                // and puts it 12 units above the cell's bottom edge.
                                 saveIcon.transform.localPosition = new Vector3((y + 0.5f) * iBlockSize - iMapSize * 0.5f, iMapSize * 0.5f + 12f - (x + 1) * iBlockSize, 0f);
                             }
                         }

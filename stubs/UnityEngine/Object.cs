@@ -306,6 +306,11 @@ namespace UnityEngine
 
         internal static void Destroy(Object obj)
         {
+            if (!(obj is GameObject) && !(obj is Component))
+            {
+                obj.destroyed = true;
+                return;
+            }
             if (obj is Component c && !(obj is Transform))
             {
                 c.gameObject.components.Remove(c);
