@@ -18,7 +18,7 @@ public class GameEndController : MonoBehaviour {
         if (GameManager.Instance.bGameSuc == true)
         {
             Image imgDot = objSuc.transform.Find("DotImg").GetComponent<Image>();
-            objEffect = objSuc.transform.Find("SucEffectMask").transform.Find("Effect").gameObject;
+            objEffect = objSuc.transform.Find("SucEffectMask").Find("Effect").gameObject;
 
             // Uses width for both sides, so the sprite is a square taken from the bottom-left of
             // the texture.
@@ -30,17 +30,17 @@ public class GameEndController : MonoBehaviour {
                 c.a = 1f;
                 imgDot.color = c;
 
-                string strA;
+                string sSubject;
                 if (GameManager.Instance.systemLan == "Korean")
                 {
-                    strA = GameManager.Instance.nDataList[GameManager.Instance.iSet][GameManager.Instance.iStage].sKor;
+                    sSubject = GameManager.Instance.nDataList[GameManager.Instance.iSet][GameManager.Instance.iStage].sKor;
                 }
                 else
                 {
-                    strA = GameManager.Instance.nDataList[GameManager.Instance.iSet][GameManager.Instance.iStage].sEng;
+                    sSubject = GameManager.Instance.nDataList[GameManager.Instance.iSet][GameManager.Instance.iStage].sEng;
                 }
 
-                objSuc.transform.Find("Subject").GetComponent<Text>().text = strA;
+                objSuc.transform.Find("Subject").GetComponent<Text>().text = sSubject;
             }
             else
             {
@@ -48,14 +48,14 @@ public class GameEndController : MonoBehaviour {
 
                 int iW = GameManager.Instance.sDataList[GameManager.Instance.iChap][GameManager.Instance.iStage].iW;
                 int iPer = GameManager.Instance.sDataList[GameManager.Instance.iChap][GameManager.Instance.iStage].iSize;
-                // Sections per row. With iW 20 and iSize 5, iMax is 4, so section 6 is shown as
+                // Sections per row. With iW 20 and iSize 5, iSplit is 4, so section 6 is shown as
                 // [2, 2].
-                int iMax = iW / iPer;
+                int iSplit = iW / iPer;
 
-                int iMX = (GameManager.Instance.iSection - 1) / iMax + 1;
-                int iMY = (GameManager.Instance.iSection - 1) % iMax + 1;
+                int iRow = (GameManager.Instance.iSection - 1) / iSplit + 1;
+                int iCol = (GameManager.Instance.iSection - 1) % iSplit + 1;
 
-                objSuc.transform.Find("Subject").GetComponent<Text>().text = "Stage " + GameManager.Instance.iStage + " - [" + iMX + ", " + iMY + "]";
+                objSuc.transform.Find("Subject").GetComponent<Text>().text = "Stage " + GameManager.Instance.iStage + " - [" + iRow + ", " + iCol + "]";
             }
 
             partiEnding.Play();

@@ -568,7 +568,7 @@ public class GameManager : MonoBehaviour
 	public void GetDataStory()
 	{
 		// 선택한 퍼즐 이미지 정보
-		int iW, iX, iY, csH, msH;
+		int iW, iX, iY, iRow, iCol;
 		int texSize = texStory.height;
 
 		//503, 239, 272, 125								// 퍼즐 이미지 
@@ -583,18 +583,18 @@ public class GameManager : MonoBehaviour
 		// remaining 29 pixels are never used.
 		iSplit = iW / iPuzzleSize;							// 조각 개수
 
-		// This turns the 1-based iSection into a row (csH) and a column (msH), filled left to
+		// This turns the 1-based iSection into a row and a column, filled left to
 		// right. For example, with iSplit 12, section 14 gives row 1 and column 1. iSection must
 		// be between 1 and iSplit squared.
-		csH = (iSection - 1) / iSplit;
-		msH = (iSection - 1) % iSplit;
+		iRow = (iSection - 1) / iSplit;
+		iCol = (iSection - 1) % iSplit;
 
 		// 새로운 텍스쳐 생성
 		texGame = new Texture2D(iPuzzleSize, iPuzzleSize);
 		texGame.filterMode = FilterMode.Point;	// 텍스쳐 표현 방식 Game쪽에서는 vivillon 에셋 기본처럼 픽셀이 눈에 보이게 표현 -> 픽셀 케릭터 느낌
 
 		// 텍스처 Pixels
-		Color[] colorArray = texStory.GetPixels(iX + iPuzzleSize * msH, texSize - iY - iPuzzleSize * (csH + 1), iPuzzleSize, iPuzzleSize);	// 좌표, 너비, 높이
+		Color[] colorArray = texStory.GetPixels(iX + iPuzzleSize * iCol, texSize - iY - iPuzzleSize * (iRow + 1), iPuzzleSize, iPuzzleSize);	// 좌표, 너비, 높이
 		texGame.SetPixels(colorArray);
 		texGame.Apply();
 
