@@ -15,8 +15,8 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     GameObject[] aList = new GameObject[15];
     List<GameObject> imgList = new List<GameObject>();
     List<GameObject> saveList = new List<GameObject>();
-    private float iStart;
-    private float iEnd;
+    private float fStart;
+    private float fEnd;
 
     private Vector3 scrSpace_1;
     private Vector3 offset_1;
@@ -84,9 +84,9 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             int iH = GameManager.Instance.nDataList[GameManager.Instance.iSet][tempIdx].iH;
             int iX = GameManager.Instance.nDataList[GameManager.Instance.iSet][tempIdx].iX;
             int iY = GameManager.Instance.nDataList[GameManager.Instance.iSet][tempIdx].iY;
-            int yY = GameManager.Instance.texNormal.height;
+            int texHeight = GameManager.Instance.texNormal.height;
 
-			if (temp.Contains ((a + (iPage-1) * 15).ToString()))
+			if (temp.Contains (tempIdx.ToString()))
             {
                 aList[a-1].GetComponent<Image>().sprite = bgOn;
 				string sName;
@@ -107,7 +107,7 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                 // The thumbnail is cut from the texture using a flipped y, because texture rects
                 // start at the bottom. For example, with a 1024-high texture, iY 100 and iH 50,
                 // the rect's y is 874. The cut is iW square.
-                imgList[a-1].GetComponent<Image>().sprite = Sprite.Create(GameManager.Instance.texNormal,new Rect(iX, yY - iY - iH, iW, iW), new Vector2(0, 0));
+                imgList[a-1].GetComponent<Image>().sprite = Sprite.Create(GameManager.Instance.texNormal,new Rect(iX, texHeight - iY - iH, iW, iW), new Vector2(0, 0));
 			}
 			else
             {
@@ -116,7 +116,7 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                 {
                     saveList[a-1].SetActive(true);
                 }
-                aList[a-1].GetComponent<UnityEngine.UI.Image>().sprite = bgOff;
+                aList[a-1].GetComponent<Image>().sprite = bgOff;
                 aList[a-1].GetComponent<Transform>().Find("TxtSubject").gameObject.GetComponent<Text>().text = string.Empty;
                 // Uncleared levels show only their size, drawn as iW x iW.
                 aList[a-1].GetComponent<Transform>().Find("TxtSize").gameObject.GetComponent<Text>().text = iW + "x" + iW;
@@ -150,7 +150,7 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     public void OnBeginDrag(PointerEventData eventData)
     {
         bDragStart = true;
-        iStart = this.transform.localPosition.x;
+        fStart = this.transform.localPosition.x;
 
 
         // The offsets keep the grab point fixed under the finger, so both pages slide together
@@ -177,9 +177,9 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     public void OnEndDrag(PointerEventData eventData)
     {
         bDragStart = false;
-        iEnd = this.transform.localPosition.x;
+        fEnd = this.transform.localPosition.x;
         // Swiping past the first or the last of the two pages snaps back instead of turning.
-        if (iEnd > iStart)
+        if (fEnd > fStart)
         {
             if (sub21.iPage == 1)
             {
@@ -190,7 +190,7 @@ public class NormalList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                 sub21.PageMoveLeft();
             }
         }
-        else if (iEnd < iStart)
+        else if (fEnd < fStart)
         {
             if (sub21.iPage == 2)
             {

@@ -22,8 +22,8 @@ public class StoryBookList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     Vector3 imgPos;
     Vector3 vecPos;
 
-    float iStart;
-    float iEnd;
+    float fStart;
+    float fEnd;
     RectTransform rt;
 
     // drag
@@ -88,7 +88,7 @@ public class StoryBookList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     {
         // Records the start x and the offsets from the pointer to this page and both neighbours,
         // so each keeps its distance to the finger while dragging.
-        iStart = gameObject.transform.localPosition.x;
+        fStart = gameObject.transform.localPosition.x;
         scrSpace = Camera.main.WorldToScreenPoint(transform.position);
         // Only the pointer's x is taken; y and depth come from this page, so pages move
         // horizontally only.
@@ -101,16 +101,16 @@ public class StoryBookList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     {
         curScreenSpace = new Vector3(Input.mousePosition.x, scrSpace.y, scrSpace.z);
         transform.position = Camera.main.ScreenToWorldPoint(curScreenSpace) + offset_1;
-        iEnd = gameObject.transform.localPosition.x;
+        fEnd = gameObject.transform.localPosition.x;
         // A rightward drag moves the left neighbour in, except on the first page, which has none.
-        if (iEnd > iStart)
+        if (fEnd > fStart)
         {
             if (_parent.iPage != 1)
             {
                 _parent.list[0].transform.position = Camera.main.ScreenToWorldPoint(curScreenSpace) + offset_0;
             }
         }
-        else if (iEnd < iStart)
+        else if (fEnd < fStart)
         {
             // A leftward drag moves the right neighbour in, except on the last page.
             if (_parent.iPage != _parent.iTotalPage)
@@ -122,10 +122,10 @@ public class StoryBookList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        iEnd = gameObject.transform.localPosition.x;
+        fEnd = gameObject.transform.localPosition.x;
         // On release the page changes in the drag direction, or springs back at the first or last
         // page; a drag that ends at its start does nothing.
-        if (iEnd > iStart)
+        if (fEnd > fStart)
         {
             if (_parent.iPage == 1)
             {
@@ -136,7 +136,7 @@ public class StoryBookList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
                 _parent.PageMoveLeft();
             }
         }
-        else if (iEnd < iStart)
+        else if (fEnd < fStart)
         {
             if (_parent.iPage == _parent.iTotalPage)
             {

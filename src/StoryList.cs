@@ -38,8 +38,8 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     Vector3 imgPos;
     Vector3 vecPos;
 
-    float iStart;
-    float iEnd;
+    float fStart;
+    float fEnd;
     RectTransform rt;
 
     // drag
@@ -69,12 +69,12 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                 
         // The row comes from y and the column from x; with 5 splits a tap in row 1, column 2 gives
         // section 1 * 5 + 2 + 1 = 8.
-        int posX = (int)(y / iBlockSize);
-        int posY = (int)(x / iBlockSize);
+        int iRow = (int)(y / iBlockSize);
+        int iCol = (int)(x / iBlockSize);
         // The stage and section are set before the unlock check, so they change even when nothing
         // opens.
         GameManager.Instance.iStage = sub22.iPage;
-        GameManager.Instance.iSection = posX * iSplit + posY + 1;
+        GameManager.Instance.iSection = iRow * iSplit + iCol + 1;
 
         GameManager.Instance.EffectSoundPlay("Btn");
 
@@ -294,7 +294,7 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     {
         // Same drag handling as the story book page, using the stage manager's three pages and
         // page count.
-        iStart = gameObject.transform.localPosition.x;
+        fStart = gameObject.transform.localPosition.x;
         scrSpace = Camera.main.WorldToScreenPoint(transform.position);
 
         offset_0 = sub22.list[0].transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, scrSpace.y, scrSpace.z));
@@ -306,15 +306,15 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     {
         curScreenSpace = new Vector3(Input.mousePosition.x, scrSpace.y, scrSpace.z);
         transform.position = Camera.main.ScreenToWorldPoint(curScreenSpace) + offset_1;
-        iEnd = gameObject.transform.localPosition.x;
-        if (iEnd > iStart)
+        fEnd = gameObject.transform.localPosition.x;
+        if (fEnd > fStart)
         {
             if (sub22.iPage != 1)
             {
                 sub22.list[0].transform.position = Camera.main.ScreenToWorldPoint(curScreenSpace) + offset_0;
             }
         }
-        else if (iEnd < iStart)
+        else if (fEnd < fStart)
         {
             if (sub22.iPage != sub22.iTotalPage)
             {
@@ -325,8 +325,8 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        iEnd = gameObject.transform.localPosition.x;
-        if (iEnd > iStart)
+        fEnd = gameObject.transform.localPosition.x;
+        if (fEnd > fStart)
         {
             if(sub22.iPage == 1)
             {
@@ -337,7 +337,7 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                 sub22.PageMoveLeft();
             }
         }
-        else if (iEnd < iStart)
+        else if (fEnd < fStart)
         {
             if (sub22.iPage == sub22.iTotalPage)
             {
