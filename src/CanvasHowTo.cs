@@ -115,7 +115,7 @@ public class CanvasHowTo : MonoBehaviour
 		// Reset to the first page so a reopened guide never starts mid-way; any page left active
 		// from before is not hidden here.
 		iPage = 1;
-		// Must match the number of pages filled in above and the dot loop bound below.
+		// Must match the number of pages filled in above; the dots below are dimmed up to it.
 		iTotalPage = 6;
 
 		colorOn = new Color (1, 1, 1);
@@ -124,7 +124,7 @@ public class CanvasHowTo : MonoBehaviour
 		colorOff.a = 0.2f;
 
 		// Dim all six dots first, then light only the first, so exactly one dot is on.
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < iTotalPage; i++) {
 			dotList [i].color = colorOff;
 		}
 		dotList [0].color = colorOn;

@@ -27,26 +27,24 @@ public class Sub11Manager : MonoBehaviour
 
     void Start()
     {
+        GameObject textObj;
+        // Needs at least 12 entries in both objList and bgList.
+        for (int i = 0; i < 12; i++)
         {
-            GameObject textObj;
-            // Needs at least 12 entries in both objList and bgList.
-            for (int i = 0; i < 12; i++)
-            {
-                objList[i].GetComponent<Transform>().Find("IconBg").gameObject.GetComponent<Image>().sprite = bgList[i];
+            objList[i].GetComponent<Transform>().Find("IconBg").gameObject.GetComponent<Image>().sprite = bgList[i];
 
-                Image imgIcon;
-                float fFill;
-                List<string> aClear = GameManager.Instance.getNormalSetClear(i + 1);
-                // Integer division is avoided by the float cast; 12 cleared gives a fill of 0.4.
-                fFill = (float)aClear.Count / 30;
+            Image imgIcon;
+            float fFill;
+            List<string> aClear = GameManager.Instance.getNormalSetClear(i + 1);
+            // Integer division is avoided by the float cast; 12 cleared gives a fill of 0.4.
+            fFill = (float)aClear.Count / 30;
 
-                imgIcon = objList[i].GetComponent<Transform>().Find("Icon").gameObject.GetComponent<Image>();
-                imgIcon.sprite = bgList[i];
-                imgIcon.fillAmount = fFill;
+            imgIcon = objList[i].GetComponent<Transform>().Find("Icon").gameObject.GetComponent<Image>();
+            imgIcon.sprite = bgList[i];
+            imgIcon.fillAmount = fFill;
 
-                textObj = objList[i].GetComponent<Transform>().Find("Text").gameObject;
-                textObj.GetComponent<Text>().text = aClear.Count + "/30";
-            }
+            textObj = objList[i].GetComponent<Transform>().Find("Text").gameObject;
+            textObj.GetComponent<Text>().text = aClear.Count + "/30";
         }
     }
 

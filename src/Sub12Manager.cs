@@ -19,7 +19,7 @@ public class Sub12Manager : MonoBehaviour
 		// The chapter now in progress, one past the last finished one. A missing key reads as 0,
 		// so chapter 1 is in progress. E.g. iStoryEnd 2 gives 3: chapters 1–2 are full, 3 is
 		// partial and 4 is locked.
-		int iTemp = PlayerPrefs.GetInt("iStoryEnd")+1;
+		int iChap = PlayerPrefs.GetInt("iStoryEnd")+1;
 		for(int i = 1 ; i < 5 ; i++) {
 			img = objList[i-1].GetComponent<Transform>().Find("ChapBg2").gameObject.GetComponent<Image>();
 			goSub = objList[i-1].GetComponent<Transform>().Find("Subject").gameObject;
@@ -29,31 +29,31 @@ public class Sub12Manager : MonoBehaviour
 			goSub.GetComponent<Text>().text = GameManager.Instance.dicChapterTitle[GameManager.Instance.systemLan][i-1];
 			Color myColor;
 			// Story data is indexed by chapter number 1..4, while the title list is indexed 0..3.
-			float fTemp = (float)(GameManager.Instance.sDataList[i].Count);
+			float fTotalStage = GameManager.Instance.sDataList[i].Count;
 
-			if(iTemp > i) {
+			if(iChap > i) {
 				img.fillAmount = 1.0f;
 				myColor = goChap.GetComponent<Text>().color;
 				goChap.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.8f);
 				goSub.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.8f);
 				goLeft.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.8f);
-				goLeft.GetComponent<Text>().text = fTemp + "/" + fTemp;
-			}else if(iTemp == i) {
+				goLeft.GetComponent<Text>().text = fTotalStage + "/" + fTotalStage;
+			}else if(iChap == i) {
 				// iStoryStage is the stage being played, so the cleared count is one less. E.g.
 				// stage 4 of 20 gives a fill of 0.15 and the text "3/20".
-				img.fillAmount = ((float)(PlayerPrefs.GetInt("iStoryStage")-1)) / fTemp;
+				img.fillAmount = (PlayerPrefs.GetInt("iStoryStage")-1) / fTotalStage;
 				myColor = goChap.GetComponent<Text>().color;
 				goChap.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.8f);
 				goSub.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.8f);
 				goLeft.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.8f);
-				goLeft.GetComponent<Text>().text = (PlayerPrefs.GetInt("iStoryStage")-1) + "/" + fTemp;
+				goLeft.GetComponent<Text>().text = (PlayerPrefs.GetInt("iStoryStage")-1) + "/" + fTotalStage;
 			}else {
 				img.fillAmount = 0.0f;
 				myColor = goChap.GetComponent<Text>().color;
 				goChap.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.3f);
 				goSub.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.3f);
 				goLeft.GetComponent<Text>().color = new Color(myColor.r, myColor.g, myColor.b, 0.3f);
-				goLeft.GetComponent<Text>().text = "0/" + fTemp;
+				goLeft.GetComponent<Text>().text = "0/" + fTotalStage;
 			}
 		}
 	}
@@ -93,10 +93,10 @@ public class Sub12Manager : MonoBehaviour
 		// Otherwise the parse throws.
 		GameManager.Instance.iChap = int.Parse(obj.name.Split('_')[1]);
 
-		int iTemp = PlayerPrefs.GetInt("iStoryEnd")+1;
-		if(GameManager.Instance.iChap < iTemp) {
+		int iChap = PlayerPrefs.GetInt("iStoryEnd")+1;
+		if(GameManager.Instance.iChap < iChap) {
 			GameManager.Instance.iStage = 1;
-		}else if(GameManager.Instance.iChap == iTemp) {
+		}else if(GameManager.Instance.iChap == iChap) {
 			GameManager.Instance.iStage = PlayerPrefs.GetInt("iStoryStage");
 			// A stage of 0 means nothing has been saved yet. It is raised to 1 and stored so both
 			// screens agree.

@@ -27,11 +27,11 @@ public class Sub21Manager : MonoBehaviour
     void Start() {
 		bPopMode = false;
 		Sprite sp = Resources.Load<Sprite>("Sprites/norIcon_"+GameManager.Instance.iSet);	// Setting 이미지 변경
-		iconBg.GetComponent<Image>().sprite = sp;
-		icon.GetComponent<Image>().sprite = sp;
+		iconBg.sprite = sp;
+		icon.sprite = sp;
 		List<string> sList = GameManager.Instance.getNormalSetClear(GameManager.Instance.iSet);	// Setting 완료율 가져오기
 		// Fill is cleared puzzles out of 30, e.g. 12 cleared gives 0.4.
-		icon.fillAmount = (float)sList.Count / 30.0f;
+		icon.fillAmount = sList.Count / 30.0f;
 		// Restores the page last viewed, which SetPageDot saves.
 		iPage = GameManager.Instance.iNowPage;
 
@@ -77,11 +77,11 @@ public class Sub21Manager : MonoBehaviour
 
 	public void SetPageDot() {
 		if(iPage == 1) {
-			dot1.GetComponent<Image>().sprite = dotOn;
-			dot2.GetComponent<Image>().sprite = dotOff;
+			dot1.sprite = dotOn;
+			dot2.sprite = dotOff;
 		}else {
-			dot1.GetComponent<Image>().sprite = dotOff;
-			dot2.GetComponent<Image>().sprite = dotOn;
+			dot1.sprite = dotOff;
+			dot2.sprite = dotOn;
 		}
 		// The page is stored in GameManager so the same page opens when returning.
 		GameManager.Instance.iNowPage = iPage;
