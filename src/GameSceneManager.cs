@@ -475,11 +475,11 @@ public class GameSceneManager : MonoBehaviour
         iBgSizeOri = iBgSize;
         iBgSizeZ = iCellSizeZ * 10;
 
-        GridLayoutGroup goTopGird = topNum.GetComponent<GridLayoutGroup>();
+        GridLayoutGroup topGrid = topNum.GetComponent<GridLayoutGroup>();
         // Minus 2 leaves a 2-pixel gap so each clue cell lines up with a board column.
-        goTopGird.cellSize = new Vector2(iCellSize-2, 140);
-        GridLayoutGroup goLeftGird = leftNum.GetComponent<GridLayoutGroup>();
-        goLeftGird.cellSize = new Vector2(140, iCellSize-2);
+        topGrid.cellSize = new Vector2(iCellSize-2, 140);
+        GridLayoutGroup leftGrid = leftNum.GetComponent<GridLayoutGroup>();
+        leftGrid.cellSize = new Vector2(140, iCellSize-2);
 
         upText = new List<Text>();
         leftText = new List<Text>();
@@ -495,7 +495,7 @@ public class GameSceneManager : MonoBehaviour
         for (int i = 0; i < iCol; i++)
         {
             //상단 숫자 텍스트 List
-            GameObject goTemp = (GameObject)Instantiate(pf_top, topNum.transform);
+            GameObject goTemp = Instantiate(pf_top, topNum.transform);
             listUpNum.Add(goTemp);
             Text textTemp = goTemp.transform.Find("NumText").gameObject.GetComponent<Text>();
             upText.Add(textTemp);
@@ -503,7 +503,7 @@ public class GameSceneManager : MonoBehaviour
             upBg[i].color = numBgColorOn;
 
             //좌측 숫자 텍스트 List
-            goTemp = (GameObject)Instantiate(pf_left, leftNum.transform);
+            goTemp = Instantiate(pf_left, leftNum.transform);
             listLeftNum.Add(goTemp);
             Text textTemp2 = goTemp.transform.Find("NumText").gameObject.GetComponent<Text>();
             leftText.Add(textTemp2);
@@ -532,19 +532,19 @@ public class GameSceneManager : MonoBehaviour
 
         for (int i = 0; i < 10; i++)
         {
-            Text goTemp = (Text)Instantiate(pf_zoomText, goZoomNumX.transform);
-            goTemp.text = (i + 1).ToString();
-            zoomTextUp.Add(goTemp);
+            Text textTemp = Instantiate(pf_zoomText, goZoomNumX.transform);
+            textTemp.text = (i + 1).ToString();
+            zoomTextUp.Add(textTemp);
 
-            Text goTemp2 = (Text)Instantiate(pf_zoomText, goZoomNumY.transform);
-            goTemp2.text = (i + 1).ToString();
-            zoomTextLeft.Add(goTemp2);
+            Text textTemp2 = Instantiate(pf_zoomText, goZoomNumY.transform);
+            textTemp2.text = (i + 1).ToString();
+            zoomTextLeft.Add(textTemp2);
         }
 
         lifeIcon = new List<Image>();
         for (int i = 0; i < iLifeNum; i++)
         {
-            GameObject goTemp = (GameObject)Instantiate(pf_life, goLife.transform);
+            GameObject goTemp = Instantiate(pf_life, goLife.transform);
             lifeIcon.Add(goTemp.GetComponent<Image>());
         }
 
@@ -657,11 +657,10 @@ public class GameSceneManager : MonoBehaviour
 
         bDown = true;
 
-        int iX;
         // Local y is negative downward, so it is negated to get the row. For example, with
         // 30-pixel cells, y = -75 gives row 2.
         int iY = -(int)(vecPos.y / iCellSize);
-        iX = (int)(vecPos.x / iCellSize);
+        int iX = (int)(vecPos.x / iCellSize);
 
         // Pen mode only moves the cursor. The DragPen object does the marking.
         if (bPenMode)
@@ -765,9 +764,8 @@ public class GameSceneManager : MonoBehaviour
             return;
         }
 
-        int iX;
         int iY = -(int)(vecPos.y / iCellSize);
-        iX = (int)(vecPos.x / iCellSize);
+        int iX = (int)(vecPos.x / iCellSize);
 
         // Clamped to the 10 visible cells while zoomed, or to the full grid otherwise.
         if (bZoomIn)
@@ -1013,14 +1011,14 @@ public class GameSceneManager : MonoBehaviour
     /// mode they apply to the cursor cell at once and stay active while held. Arrows move the
     /// cursor with wrap-around and start auto-repeat.
     /// </summary>
-    void TouchStart(string[] a)
+    void TouchStart(string[] sName)
     {
         if (bEnd)
         {
             return;
         }
 
-        if (a[1] == "V")
+        if (sName[1] == "V")
         {
             if (bTouch)
             {
@@ -1045,7 +1043,7 @@ public class GameSceneManager : MonoBehaviour
                 ChangeDataUp();
             }
         }
-        else if (a[1] == "X")
+        else if (sName[1] == "X")
         {
             if (bTouch)
             {
@@ -1071,7 +1069,7 @@ public class GameSceneManager : MonoBehaviour
                 ChangeDataUp();
             }
         }
-        else if (a[1] == "U" || a[1] == "D")
+        else if (sName[1] == "U" || sName[1] == "D")
         {
             // While zoomed, arrows move the page on release in TouchUp, not the cursor.
             if (bZoomIn)
@@ -1083,7 +1081,7 @@ public class GameSceneManager : MonoBehaviour
 
             iMoveXDir = 0;
             iMoveYDir = 0;
-            if (a[1] == "D")
+            if (sName[1] == "D")
             {
                 if (iCol == iMoveY)
                 {
@@ -1133,7 +1131,7 @@ public class GameSceneManager : MonoBehaviour
             // Repeats after 0.2 s and then every 0.15 s, until CancelInvoke runs on release.
             InvokeRepeating("AutoMoveCheck", 0.2f, 0.15f);
         }
-        else if (a[1] == "R" || a[1] == "L")
+        else if (sName[1] == "R" || sName[1] == "L")
         {
             if (bZoomIn)
             {
@@ -1144,7 +1142,7 @@ public class GameSceneManager : MonoBehaviour
 
             iMoveXDir = 0;
             iMoveYDir = 0;
-            if (a[1] == "R")
+            if (sName[1] == "R")
             {
                 if (iCol == iMoveX)
                 {
@@ -1211,14 +1209,14 @@ public class GameSceneManager : MonoBehaviour
     /// arrows move the 10x10 page one 5-cell step, stopping at 0 and iZoomMax. Otherwise a release
     /// stops auto-repeat.
     /// </summary>
-    void TouchUp(string[] a)
+    void TouchUp(string[] sName)
     {
         if (bEnd)
         {
             return;
         }
 
-        if (a[1] == "V")
+        if (sName[1] == "V")
         {
             if (!bTouch)
             {
@@ -1226,7 +1224,7 @@ public class GameSceneManager : MonoBehaviour
                 bFMode = false;
             }
         }
-        else if (a[1] == "X")
+        else if (sName[1] == "X")
         {
             if (!bTouch)
             {
@@ -1238,7 +1236,7 @@ public class GameSceneManager : MonoBehaviour
         {
             GameManager.Instance.EffectSoundPlay("Btn");
 
-            if (a[1] == "R")
+            if (sName[1] == "R")
             {
                 if (iZoomX == iZoomMax)
                 {
@@ -1246,7 +1244,7 @@ public class GameSceneManager : MonoBehaviour
                 }
                 iZoomX++;
             }
-            else if (a[1] == "L")
+            else if (sName[1] == "L")
             {
                 if (iZoomX == 0)
                 {
@@ -1254,7 +1252,7 @@ public class GameSceneManager : MonoBehaviour
                 }
                 iZoomX--;
             }
-            else if (a[1] == "U")
+            else if (sName[1] == "U")
             {
                 if (iZoomY == 0)
                 {
@@ -1262,7 +1260,7 @@ public class GameSceneManager : MonoBehaviour
                 }
                 iZoomY--;
             }
-            else if (a[1] == "D")
+            else if (sName[1] == "D")
             {
                 if (iZoomY == iZoomMax)
                 {
@@ -1414,8 +1412,8 @@ public class GameSceneManager : MonoBehaviour
         int i, k;
         Dictionary<string, int> temp;
 
-        int num = 0;
-        int num2 = 0;
+        int iXRnum = 0;
+        int iYRnum = 0;
 
         bool bData = true;
 
@@ -1462,8 +1460,8 @@ public class GameSceneManager : MonoBehaviour
 
             List<int> arrTemp4 = new List<int>();//데이터 check 2
             List<int> arrTemp5 = new List<int>();//0 안 들어가 있는 데이터
-            num = 0;
-            num2 = 0;
+            iXRnum = 0;
+            iYRnum = 0;
 
             Dictionary<string, int> arrTemp2 = new Dictionary<string, int>();
             Dictionary<string, int> arrTemp3 = new Dictionary<string, int>();
@@ -1481,13 +1479,13 @@ public class GameSceneManager : MonoBehaviour
                 if (aData[i][k] != 0)
                 {
                     iRNum++;
-                    num++;
+                    iXRnum++;
                 }
-                // Reads aData transposed: num counts row i and num2 counts column i in the same
-                // pass.
+                // Reads aData transposed: iXRnum counts row i and iYRnum counts column i in the
+                // same pass.
                 if (aData[k][i] != 0)
                 {
-                    num2++;
+                    iYRnum++;
                 }
                 arrTemp.Add(temp);
                 arrTemp5.Add(aData[i][k]);
@@ -1498,18 +1496,18 @@ public class GameSceneManager : MonoBehaviour
             aData2.Add(arrTemp5);
 
             //0이면 
-            if (num2 == 0)
+            if (iYRnum == 0)
             {
                 aUe[i] = 1;
             }
-            if (num == 0)
+            if (iXRnum == 0)
             {
                 aLe[i] = 1;
             }
-            arrTemp2.Add("iRnum", num);
+            arrTemp2.Add("iRnum", iXRnum);
             arrTemp2.Add("iRnum2", 0);
 
-            arrTemp3.Add("iRnum", num2);
+            arrTemp3.Add("iRnum", iYRnum);
             arrTemp3.Add("iRnum2", 0);
 
             aYRnum.Add(arrTemp3);
@@ -2014,7 +2012,7 @@ public class GameSceneManager : MonoBehaviour
      *******************************************************************************/
     public void ShowPuzzleNum2(int iX, int iY, int iCheckEnd = 1)
     {
-        int i, len;
+        int i, iIdx;
         string sTemp = string.Empty;
         List<int> arrIndex = new List<int>();
        
@@ -2066,9 +2064,9 @@ public class GameSceneManager : MonoBehaviour
         sTemp = string.Empty;
         for (i = 0; i < iAnum; i++)
         {
-            len = arrR.IndexOf(i);
+            iIdx = arrR.IndexOf(i);
 
-            if (len != -1)
+            if (iIdx != -1)
             {
                 sTemp += ("<color=" + textColorOff + ">" + aTxt_L[iX][i] + "</color>");
                 if (i < iAnum - 1)
@@ -2161,9 +2159,9 @@ public class GameSceneManager : MonoBehaviour
         sTemp = string.Empty;
         for (i = 0; i < iAnum; i++)
         {
-            len = arrR.IndexOf(i);
+            iIdx = arrR.IndexOf(i);
 
-            if (len != -1)
+            if (iIdx != -1)
             {
                 sTemp += ("<color=" + textColorOff + ">" + aTxt_U[iY][i] + "</color>");
                 if (i < iAnum - 1)
@@ -2207,41 +2205,38 @@ public class GameSceneManager : MonoBehaviour
     }
  
     /// <summary>
-    /// Works out which clue numbers a line's current marks satisfy, and returns their indices. arr1
-    /// is the clue list, arr2 the marked run lengths, arr3 the start column of each run, and ic the
-    /// line length. A run satisfies the first unused clue of the same length when enough room is
-    /// left on both sides for the other clues, with one gap between each. For example, with clues
-    /// [2,1] on a 5-line, a run of 1 starting at 3 matches clue 1: the earlier clues need 2 + 1 = 3
-    /// ≤ 3, and the later ones need 0 ≤ 5 - 4.
+    /// Works out which clue numbers a line's current marks satisfy, and returns their indices.
+    /// arrClue is the clue list, arrRun the marked run lengths, arrIndex the start column of each
+    /// run, and iLineLen the line length. A run satisfies the first unused clue of the same length
+    /// when enough room is left on both sides for the other clues, with one gap between each.
+    /// For example, with clues [2,1] on a 5-line, a run of 1 starting at 3 matches clue 1: the
+    /// earlier clues need 2 + 1 = 3 ≤ 3, and the later ones need 0 ≤ 5 - 4.
     /// </summary>
-    public List<int> CheckNumEnd(List<int> arr1, List<int> arr2, List<int> arr3, int ic)
+    public List<int> CheckNumEnd(List<int> arrClue, List<int> arrRun, List<int> arrIndex, int iLineLen)
     {
         List<int> aReturn = new List<int>();
         int iN;
         int i, k, t, totN, iXPlus;
         int val1, val2, frontValue;
-        List<int> arr1d = arr1;
-        // arr1r is a copy, so striking a used clue with -1 does not change the caller's clue list.
-        List<int> arr1r = new List<int>(arr1);
-        List<int> arr1a = arr2;
-        List<int> arrIndex = arr3;
-        int iCol2 = ic;
-        int iLenA = arr1a.Count;
-        int iLen = arr1d.Count;        
+        // arrClueLeft is a copy, so striking a used clue with -1 does not change the caller's clue
+        // list.
+        List<int> arrClueLeft = new List<int>(arrClue);
+        int iLenA = arrRun.Count;
+        int iLen = arrClue.Count;        
         for (i = 0; i < iLenA; i++)
         {
             for (k = 0; k < iLen; k++)
             {
-                if (arr1d[k] == arr1a[i])
+                if (arrClue[k] == arrRun[i])
                 {
-                    if (arr1r[k] != -1)
+                    if (arrClueLeft[k] != -1)
                     {
                         iN = k;
                         frontValue = iN;
                         totN = 0;
                         for (t = 0; t < frontValue; t++)
                         {
-                            totN += arr1d[t];
+                            totN += arrClue[t];
                         }
                         if (frontValue != 0)
                         {
@@ -2253,19 +2248,19 @@ public class GameSceneManager : MonoBehaviour
                         iXPlus = 0;
                         for (t = frontValue; t < iLen; t++)
                         {
-                            iXPlus += arr1d[t];
+                            iXPlus += arrClue[t];
                         }
                         if (iLen - frontValue != 0)
                         {
                             iXPlus += iLen - frontValue;
                         }
                         val1 = arrIndex[i];
-                        val2 = iCol2 - (arrIndex[i] + arr1a[i]);
+                        val2 = iLineLen - (arrIndex[i] + arrRun[i]);
                         if (val1 >= totN && val2 >= iXPlus)
                         {
                             // Each run can satisfy only one clue, and each clue can only be used
                             // once.
-                            arr1r[iN] = -1;
+                            arrClueLeft[iN] = -1;
                             aReturn.Add(iN);
                             break;
                         }
@@ -2291,12 +2286,12 @@ public class GameSceneManager : MonoBehaviour
             //-1은 정답 미체크 1은 오답 미체크
             if (aD[iN][i]["iFrame"] == 1 && aD[iN][i]["iXFrame"] == 1)
             {
-                int iY;
+                int iIdx;
                 // The key "row_col" lets aXCheck skip a cell that was already handled in the same
                 // pass.
                 string sTemp = (iN + "_" + i);
-                iY = aXCheck.IndexOf(sTemp);
-                if (iY == -1)
+                iIdx = aXCheck.IndexOf(sTemp);
+                if (iIdx == -1)
                 {
                     aXCheck.Add(sTemp);
                     if (PlayerPrefs.GetInt("iCheckError") != 1)
@@ -2341,10 +2336,10 @@ public class GameSceneManager : MonoBehaviour
         {
             if (aD[i][iN]["iFrame"] == 1 && aD[i][iN]["iXFrame"] == 1)
             {
-                int iY;
+                int iIdx;
                 string sTemp = (i + "_" + iN);
-                iY = aXCheck.IndexOf(sTemp);
-                if (iY == -1)
+                iIdx = aXCheck.IndexOf(sTemp);
+                if (iIdx == -1)
                 {
                     aXCheck.Add(sTemp);
                     if (PlayerPrefs.GetInt("iCheckError") != 1)
@@ -2740,10 +2735,10 @@ public class GameSceneManager : MonoBehaviour
             lineX.GetComponent<RectTransform>().sizeDelta = new Vector2(iCellSize, 140);
             lineY.GetComponent<RectTransform>().sizeDelta = new Vector2(108, iCellSize);            
 
-            GridLayoutGroup goTopGird = topNum.GetComponent<GridLayoutGroup>();
-            goTopGird.cellSize = new Vector2(iCellSize - 2, 140);
-            GridLayoutGroup goLeftGird = leftNum.GetComponent<GridLayoutGroup>();
-            goLeftGird.cellSize = new Vector2(140, iCellSize - 2);
+            GridLayoutGroup topGrid = topNum.GetComponent<GridLayoutGroup>();
+            topGrid.cellSize = new Vector2(iCellSize - 2, 140);
+            GridLayoutGroup leftGrid = leftNum.GetComponent<GridLayoutGroup>();
+            leftGrid.cellSize = new Vector2(140, iCellSize - 2);
             goMaskTop.GetComponent<RectTransform>().sizeDelta = new Vector2(iBgSize, 140);
             goMaskLeft.GetComponent<RectTransform>().sizeDelta = new Vector2(140, iBgSize);
             
@@ -2777,10 +2772,10 @@ public class GameSceneManager : MonoBehaviour
             leftNum.transform.localPosition = new Vector3(0, 0, 0);
             goMaskTop.GetComponent<RectTransform>().sizeDelta = new Vector2(iBgSize, 140);
             goMaskLeft.GetComponent<RectTransform>().sizeDelta = new Vector2(140, iBgSize);
-            GridLayoutGroup goTopGird = topNum.GetComponent<GridLayoutGroup>();
-            goTopGird.cellSize = new Vector2(iCellSize - 2, 140);
-            GridLayoutGroup goLeftGird = leftNum.GetComponent<GridLayoutGroup>();
-            goLeftGird.cellSize = new Vector2(140, iCellSize - 2);
+            GridLayoutGroup topGrid = topNum.GetComponent<GridLayoutGroup>();
+            topGrid.cellSize = new Vector2(iCellSize - 2, 140);
+            GridLayoutGroup leftGrid = leftNum.GetComponent<GridLayoutGroup>();
+            leftGrid.cellSize = new Vector2(140, iCellSize - 2);
             goLineBg.transform.parent.gameObject.SetActive(true);
             goLineBgZ.transform.parent.gameObject.SetActive(false);
             xImg.GetComponent<RectTransform>().sizeDelta = new Vector2(iBgSize, iBgSize);
@@ -3093,7 +3088,7 @@ public class GameSceneManager : MonoBehaviour
         List<Dictionary<string, int>> sendData2 = new List<Dictionary<string, int>>();
 
         Dictionary<string, int> temp;
-        int i, x, y, lenX, lenY, lens, lene;
+        int i, x, y, iX, iY, iRunStart, iRunEnd, iLen;
         bool bChk;
         bool b1 = false;
         bool b2 = false;
@@ -3120,29 +3115,29 @@ public class GameSceneManager : MonoBehaviour
 
         if (x == 1 && y == 1)
         {
-            // arrF holds {row, column} pairs with 0-based indices. lenX is the row taken from the
-            // Y cursor and lenY is the column taken from the X cursor.
-            lenX = iMoveY - 1;
-            lenY = iMoveX - 1;
+            // arrF holds {row, column} pairs with 0-based indices. iX is the row taken from the
+            // Y cursor and iY is the column taken from the X cursor.
+            iX = iMoveY - 1;
+            iY = iMoveX - 1;
 
-            arrF.Add(new int[2] { lenX, lenY });
+            arrF.Add(new int[2] { iX, iY });
         }
         else
         {
             if (x > 1)
             {
-                lenX = iMoveY - 1;
+                iX = iMoveY - 1;
                 if (iStartX < iMoveX)
                 {
-                    // lens..lene is a half-open column range that works in either drag direction.
-                    // For example, a start of 7 and a move to 4 gives columns 3..6.
-                    lens = iStartX - 1;
-                    lene = iMoveX;
+                    // iRunStart..iRunEnd is a half-open column range that works in either drag
+                    // direction. For example, a start of 7 and a move to 4 gives columns 3..6.
+                    iRunStart = iStartX - 1;
+                    iRunEnd = iMoveX;
                 }
                 else
                 {
-                    lene = iStartX;
-                    lens = iMoveX - 1;
+                    iRunEnd = iStartX;
+                    iRunStart = iMoveX - 1;
                 }
                 // b1 ends up true only when every cell in the run already carries an X or is
                 // filled. In that case the X action clears the marks; otherwise it marks them all.
@@ -3150,13 +3145,13 @@ public class GameSceneManager : MonoBehaviour
                 // unmarked, the whole run is filled.
                 b1 = true;
                 b2 = true;
-                for (i = lens; i < lene; i++)
+                for (i = iRunStart; i < iRunEnd; i++)
                 {
-                    arrF.Add(new int[2] { lenX, i });
+                    arrF.Add(new int[2] { iX, i });
 
                     if (PlayerPrefs.GetInt("iCheckError") == 1)
                     {
-                        if (bXMode && aD[lenX][i]["iFrame"] == 1 && aD[lenX][i]["iXFrame"] == 1)
+                        if (bXMode && aD[iX][i]["iFrame"] == 1 && aD[iX][i]["iXFrame"] == 1)
                         {
                             b1 = false;
                         }
@@ -3165,14 +3160,14 @@ public class GameSceneManager : MonoBehaviour
                     {
                         if (bXMode)
                         {
-                            if (aD[lenX][i]["iFrame"] == 1 && aD[lenX][i]["iXFrame"] == 1)
+                            if (aD[iX][i]["iFrame"] == 1 && aD[iX][i]["iXFrame"] == 1)
                             {
                                 b1 = false;
                             }
                         }
                         else
                         {
-                            if (aD[lenX][i]["iFrame"] == 1 && aD[lenX][i]["iXFrame"] == 1)
+                            if (aD[iX][i]["iFrame"] == 1 && aD[iX][i]["iXFrame"] == 1)
                             {
                                 b2 = false;
                             }
@@ -3182,26 +3177,26 @@ public class GameSceneManager : MonoBehaviour
             }
             else if (y > 1)
             {
-                lenY = iMoveX - 1;
+                iY = iMoveX - 1;
                 if (iStartY < iMoveY)
                 {
-                    lens = iStartY - 1;
-                    lene = iMoveY;
+                    iRunStart = iStartY - 1;
+                    iRunEnd = iMoveY;
                 }
                 else
                 {
-                    lene = iStartY;
-                    lens = iMoveY - 1;
+                    iRunEnd = iStartY;
+                    iRunStart = iMoveY - 1;
                 }
                 b1 = true;
                 b2 = true;
-                for (i = lens; i < lene; i++)
+                for (i = iRunStart; i < iRunEnd; i++)
                 {
-                    arrF.Add(new int[2] { i, lenY });
+                    arrF.Add(new int[2] { i, iY });
 
                     if (PlayerPrefs.GetInt("iCheckError") == 1)
                     {
-                        if (bXMode && aD[i][lenY]["iFrame"] == 1 && aD[i][lenY]["iXFrame"] == 1)
+                        if (bXMode && aD[i][iY]["iFrame"] == 1 && aD[i][iY]["iXFrame"] == 1)
                         {
                             b1 = false;
                         }
@@ -3210,14 +3205,14 @@ public class GameSceneManager : MonoBehaviour
                     {
                         if (bXMode)
                         {
-                            if (aD[i][lenY]["iFrame"] == 1 && aD[i][lenY]["iXFrame"] == 1)
+                            if (aD[i][iY]["iFrame"] == 1 && aD[i][iY]["iXFrame"] == 1)
                             {
                                 b1 = false;
                             }
                         }
                         else
                         {
-                            if (aD[i][lenY]["iFrame"] == 1 && aD[i][lenY]["iXFrame"] == 1)
+                            if (aD[i][iY]["iFrame"] == 1 && aD[i][iY]["iXFrame"] == 1)
                             {
                                 b2 = false;
                             }
@@ -3227,7 +3222,7 @@ public class GameSceneManager : MonoBehaviour
             }
         }
 
-        lens = arrF.Count;
+        iLen = arrF.Count;
 
         // In lives mode a filled cell stays locked. X only toggles cells whose iFrame is still 1,
         // and fills are checked against the answer at once.
@@ -3235,25 +3230,25 @@ public class GameSceneManager : MonoBehaviour
         {
             if (bXMode)
             {
-                for (i = 0; i < lens; i++)
+                for (i = 0; i < iLen; i++)
                 {
-                    lenX = arrF[i][0];
-                    lenY = arrF[i][1];
-                    temp = aD[lenX][lenY];
+                    iX = arrF[i][0];
+                    iY = arrF[i][1];
+                    temp = aD[iX][iY];
                     if (temp["iFrame"] == 1)
                     {
                         //1칸 빈칸 - 빈칸
-                        if (lens == 1)
+                        if (iLen == 1)
                         {
                             if (temp["iXFrame"] == 1)
                             {
                                 temp["iXFrame"] = 2;
-                                drawDotX(2, lenX, lenY);
+                                drawDotX(2, iX, iY);
                             }
                             else
                             {
                                 temp["iXFrame"] = 1;
-                                drawDotX(1, lenX, lenY);
+                                drawDotX(1, iX, iY);
                             }
                         }
                         else
@@ -3261,12 +3256,12 @@ public class GameSceneManager : MonoBehaviour
                             if (!b1)
                             {
                                 temp["iXFrame"] = 2;
-                                drawDotX(2, lenX, lenY);
+                                drawDotX(2, iX, iY);
                             }
                             else
                             {
                                 temp["iXFrame"] = 1;
-                                drawDotX(1, lenX, lenY);
+                                drawDotX(1, iX, iY);
                             }
                         }
                     }
@@ -3280,29 +3275,29 @@ public class GameSceneManager : MonoBehaviour
                 // If the run contains any blank, unmarked non-answer cell, only the first such
                 // cell turns red and costs one life. The break stops the rest of the run from
                 // being filled, so one drag never spends more than one life.
-                for (i = 0; i < lens; i++)
+                for (i = 0; i < iLen; i++)
                 {
-                    lenX = arrF[i][0];
-                    lenY = arrF[i][1];
-                    temp = aD[lenX][lenY];
+                    iX = arrF[i][0];
+                    iY = arrF[i][1];
+                    temp = aD[iX][iY];
                     if (temp["iFrame"] == 1 && temp["iXFrame"] == 1 && temp["iAns"] == 0)
                     {
                         bChk = true;
 
                         temp["iFrame"] = 3;
                         iWNum++;
-                        drawDotX(3, lenX, lenY);
+                        drawDotX(3, iX, iY);
                         break;
                     }
                 }
 
                 if (!bChk)
                 {
-                    if (lens == 1)
+                    if (iLen == 1)
                     {
-                        lenX = arrF[0][0];
-                        lenY = arrF[0][1];
-                        temp = aD[lenX][lenY];
+                        iX = arrF[0][0];
+                        iY = arrF[0][1];
+                        temp = aD[iX][iY];
                         if (temp["iFrame"] == 1 && temp["iXFrame"] == 1)
                         {
                             if (temp["iAns"] == 0)
@@ -3311,7 +3306,7 @@ public class GameSceneManager : MonoBehaviour
                                 iWNum++;
                                 bChk = true;
 
-                                drawDotX(3, lenX, lenY);
+                                drawDotX(3, iX, iY);
                             }
                             else
                             {
@@ -3320,23 +3315,23 @@ public class GameSceneManager : MonoBehaviour
                                 // Per-line counters of correct fills. When iRnum2 reaches the
                                 // line's answer count iRnum, the row or column is flagged complete
                                 // in aLe or aUe.
-                                aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] + 1;
-                                aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] + 1;
+                                aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] + 1;
+                                aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] + 1;
 
-                                if (aXRnum[lenX]["iRnum"] == aXRnum[lenX]["iRnum2"])
+                                if (aXRnum[iX]["iRnum"] == aXRnum[iX]["iRnum2"])
                                 {
-                                    aLe[lenX] = 1;
+                                    aLe[iX] = 1;
                                 }
-                                if (aYRnum[lenY]["iRnum"] == aYRnum[lenY]["iRnum2"])
+                                if (aYRnum[iY]["iRnum"] == aYRnum[iY]["iRnum2"])
                                 {
-                                    aUe[lenY] = 1;
+                                    aUe[iY] = 1;
                                 }
 
-                                drawDotX(4, lenX, lenY);
+                                drawDotX(4, iX, iY);
 
                                 // Passing the same cell as both row and column refreshes that
                                 // cell's row clue and its column clue.
-                                ShowPuzzleNum(lenX, lenY);
+                                ShowPuzzleNum(iX, iY);
                             }
                         }
                         else if (temp["iFrame"] == 1 && temp["iXFrame"] == 2)
@@ -3344,17 +3339,17 @@ public class GameSceneManager : MonoBehaviour
                             // A single tap on an X-marked cell in fill mode removes the X and does
                             // not fill the cell.
                             temp["iXFrame"] = 1;
-                            drawDotX(1, lenX, lenY);
+                            drawDotX(1, iX, iY);
                         }
 
                     }
                     else
                     {
-                        for (i = 0; i < lens; i++)
+                        for (i = 0; i < iLen; i++)
                         {
-                            lenX = arrF[i][0];
-                            lenY = arrF[i][1];
-                            temp = aD[lenX][lenY];
+                            iX = arrF[i][0];
+                            iY = arrF[i][1];
+                            temp = aD[iX][iY];
                             if (temp["iFrame"] == 1 && temp["iXFrame"] == 1)
                             {
                                 if (temp["iAns"] == 0)
@@ -3363,27 +3358,27 @@ public class GameSceneManager : MonoBehaviour
                                     iWNum++;
                                     bChk = true;
 
-                                    drawDotX(3, lenX, lenY);
+                                    drawDotX(3, iX, iY);
                                 }
                                 else
                                 {
                                     temp["iFrame"] = 2;
                                     iRcount++;
-                                    aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] + 1;
-                                    aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] + 1;
+                                    aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] + 1;
+                                    aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] + 1;
 
-                                    if (aXRnum[lenX]["iRnum"] == aXRnum[lenX]["iRnum2"])
+                                    if (aXRnum[iX]["iRnum"] == aXRnum[iX]["iRnum2"])
                                     {
-                                        aLe[lenX] = 1;
+                                        aLe[iX] = 1;
                                     }
-                                    if (aYRnum[lenY]["iRnum"] == aYRnum[lenY]["iRnum2"])
+                                    if (aYRnum[iY]["iRnum"] == aYRnum[iY]["iRnum2"])
                                     {
-                                        aUe[lenY] = 1;
+                                        aUe[iY] = 1;
                                     }
 
-                                    drawDotX(4, lenX, lenY);
+                                    drawDotX(4, iX, iY);
 
-                                    ShowPuzzleNum(lenX, lenY);
+                                    ShowPuzzleNum(iX, iY);
                                 }
                             }
                         }
@@ -3415,20 +3410,20 @@ public class GameSceneManager : MonoBehaviour
 
             if (bXMode)
             {
-                if (lens == 1)
+                if (iLen == 1)
                 {
-                    lenX = arrF[0][0];
-                    lenY = arrF[0][1];
-                    temp = aD[lenX][lenY];
+                    iX = arrF[0][0];
+                    iY = arrF[0][1];
+                    temp = aD[iX][iY];
                     // A snapshot of the cell before the change, with the same keys that
                     // BackExeReset reads back: iX, iY, iFrame, iXFrame and iNo.
                     sendData.Add(new Dictionary<string, int>() 
                         { 
-                        {"iX", lenX },
-                        {"iY", lenY },
+                        {"iX", iX },
+                        {"iY", iY },
                         { "iFrame", temp["iFrame"] },
                         { "iXFrame", temp["iXFrame"] },
-                        { "iNo", aNo[lenX][lenY] },
+                        { "iNo", aNo[iX][iY] },
                         });
 
                     if (temp["iFrame"] == 1)
@@ -3436,12 +3431,12 @@ public class GameSceneManager : MonoBehaviour
                         if (temp["iXFrame"] == 1)
                         {
                             temp["iXFrame"] = 2;
-                            drawDotX(2, lenX, lenY);
+                            drawDotX(2, iX, iY);
                         }
                         else
                         {
                             temp["iXFrame"] = 1;
-                            drawDotX(1, lenX, lenY);
+                            drawDotX(1, iX, iY);
                         }
                     }
                     else
@@ -3452,26 +3447,26 @@ public class GameSceneManager : MonoBehaviour
                         {
                             iRcount--;
 
-                            aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] - 1;
-                            aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] - 1;
+                            aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] - 1;
+                            aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] - 1;
                         }
                         else
                         {
                             iWNum--;
                         }
-                        aNo[lenX][lenY] = 0;
+                        aNo[iX][iY] = 0;
                         temp["iFrame"] = 1;
                         temp["iXFrame"] = 1;
-                        drawDotX(1, lenX, lenY);
+                        drawDotX(1, iX, iY);
                     }
 
                     sendData2.Add(new Dictionary<string, int>() 
                         { 
-                        {"iX", lenX },
-                        {"iY", lenY },
+                        {"iX", iX },
+                        {"iY", iY },
                         { "iFrame", temp["iFrame"] },
                         { "iXFrame", temp["iXFrame"] },
-                        { "iNo", aNo[lenX][lenY] },
+                        { "iNo", aNo[iX][iY] },
                         });
 
 
@@ -3491,16 +3486,16 @@ public class GameSceneManager : MonoBehaviour
                     // cell from being auto-X'd twice within one refresh pass.
                     aXCheck = new List<string>();
                     // iCheckEnd 0 means an X action never triggers the automatic line X-fill.
-                    ShowPuzzleNum2(lenX, lenY, 0);
+                    ShowPuzzleNum2(iX, iY, 0);
                     aXCheck = new List<string>();
                 }
                 else
                 {
-                    for (i = 0; i < lens; i++)
+                    for (i = 0; i < iLen; i++)
                     {
-                        lenX = arrF[i][0];
-                        lenY = arrF[i][1];
-                        temp = aD[lenX][lenY];
+                        iX = arrF[i][0];
+                        iY = arrF[i][1];
+                        temp = aD[iX][iY];
 
                         // Filled cells are skipped, so a multi-cell X never clears fills. It only
                         // toggles marks on empty cells.
@@ -3509,31 +3504,31 @@ public class GameSceneManager : MonoBehaviour
 
                             sendData.Add(new Dictionary<string, int>() 
                             { 
-                            {"iX", lenX },
-                            {"iY", lenY },
+                            {"iX", iX },
+                            {"iY", iY },
                             { "iFrame", temp["iFrame"] },
                             { "iXFrame", temp["iXFrame"] },
-                            { "iNo", aNo[lenX][lenY] },
+                            { "iNo", aNo[iX][iY] },
                             });
 
                             if (!b1)
                             {
                                 temp["iXFrame"] = 2;
-                                drawDotX(2, lenX, lenY);
+                                drawDotX(2, iX, iY);
                             }
                             else
                             {
                                 temp["iXFrame"] = 1;
-                                drawDotX(1, lenX, lenY);
+                                drawDotX(1, iX, iY);
                             }
 
                             sendData2.Add(new Dictionary<string, int>() 
                             { 
-                            {"iX", lenX },
-                            {"iY", lenY },
+                            {"iX", iX },
+                            {"iY", iY },
                             { "iFrame", temp["iFrame"] },
                             { "iXFrame", temp["iXFrame"] },
-                            { "iNo", aNo[lenX][lenY] },
+                            { "iNo", aNo[iX][iY] },
                             });
                         }
                     }
@@ -3551,18 +3546,18 @@ public class GameSceneManager : MonoBehaviour
             else if (bFMode)
             {
                 
-                if (lens == 1)
+                if (iLen == 1)
                 {
-                    lenX = arrF[0][0];
-                    lenY = arrF[0][1];
-                    temp = aD[lenX][lenY];
+                    iX = arrF[0][0];
+                    iY = arrF[0][1];
+                    temp = aD[iX][iY];
                     sendData.Add(new Dictionary<string, int>() 
                         { 
-                        {"iX", lenX },
-                        {"iY", lenY },
+                        {"iX", iX },
+                        {"iY", iY },
                         { "iFrame", temp["iFrame"] },
                         { "iXFrame", temp["iXFrame"] },
-                        { "iNo", aNo[lenX][lenY] },
+                        { "iNo", aNo[iX][iY] },
                         });
 
                     if (temp["iFrame"] == 1)
@@ -3571,31 +3566,31 @@ public class GameSceneManager : MonoBehaviour
                         {
                             iRcount++;
 
-                            aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] + 1;
-                            aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] + 1;
+                            aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] + 1;
+                            aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] + 1;
                         }
                         else
                         {
                             iWNum++;
                         }
-                        aNo[lenX][lenY] = 1;
+                        aNo[iX][iY] = 1;
                             temp["iFrame"] = 2;
                             temp["iXFrame"] = 1;
 
-                        drawDotX(4, lenX, lenY);
+                        drawDotX(4, iX, iY);
                     }
                     else
                     {
-                        aNo[lenX][lenY] = 0;
+                        aNo[iX][iY] = 0;
                         temp["iFrame"] = 1;
                         temp["iXFrame"] = 1;
-                        drawDotX(1, lenX, lenY);
+                        drawDotX(1, iX, iY);
                         if (temp["iAns"] == 1)
                         {
                             iRcount--;
 
-                            aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] - 1;
-                            aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] - 1;
+                            aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] - 1;
+                            aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] - 1;
                         }
                         else
                         {
@@ -3605,11 +3600,11 @@ public class GameSceneManager : MonoBehaviour
 
                     sendData2.Add(new Dictionary<string, int>() 
                         { 
-                        {"iX", lenX },
-                        {"iY", lenY },
+                        {"iX", iX },
+                        {"iY", iY },
                         { "iFrame", temp["iFrame"] },
                         { "iXFrame", temp["iXFrame"] },
-                        { "iNo", aNo[lenX][lenY] },
+                        { "iNo", aNo[iX][iY] },
                         });
 
 
@@ -3622,29 +3617,29 @@ public class GameSceneManager : MonoBehaviour
                     }
 
                     aXCheck = new List<string>();
-                    ShowPuzzleNum2(lenX, lenY, 1);
+                    ShowPuzzleNum2(iX, iY, 1);
                     aXCheck = new List<string>();
 
 
                 }
                 else
                 {
-                    for (i = 0; i < lens; i++)
+                    for (i = 0; i < iLen; i++)
                     {
-                        lenX = arrF[i][0];
-                        lenY = arrF[i][1];
-                        temp = aD[lenX][lenY];
+                        iX = arrF[i][0];
+                        iY = arrF[i][1];
+                        temp = aD[iX][iY];
 
                         // X-marked cells are skipped, so a multi-cell fill never overwrites an X.
                         if (temp["iXFrame"] == 1)
                         {
                             sendData.Add(new Dictionary<string, int>() 
                                 { 
-                                {"iX", lenX },
-                                {"iY", lenY },
+                                {"iX", iX },
+                                {"iY", iY },
                                 { "iFrame", temp["iFrame"] },
                                 { "iXFrame", temp["iXFrame"] },
-                                { "iNo", aNo[lenX][lenY] },
+                                { "iNo", aNo[iX][iY] },
                                 });
 
 
@@ -3656,18 +3651,18 @@ public class GameSceneManager : MonoBehaviour
                                 {
                                     iRcount++;
 
-                                    aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] + 1;
-                                    aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] + 1;
+                                    aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] + 1;
+                                    aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] + 1;
                                 }
                                 else if (temp["iAns"] == 0 && temp["iFrame"] == 1)
                                 {
                                     iWNum++;
                                 }
-                                aNo[lenX][lenY] = 1;
+                                aNo[iX][iY] = 1;
                                     temp["iFrame"] = 2;
                                     temp["iXFrame"] = 1;
 
-                                drawDotX(4, lenX, lenY);
+                                drawDotX(4, iX, iY);
                             }
                             else
                             {
@@ -3675,27 +3670,27 @@ public class GameSceneManager : MonoBehaviour
                                 {
                                     iRcount--;
 
-                                    aXRnum[lenX]["iRnum2"] = aXRnum[lenX]["iRnum2"] - 1;
-                                    aYRnum[lenY]["iRnum2"] = aYRnum[lenY]["iRnum2"] - 1;
+                                    aXRnum[iX]["iRnum2"] = aXRnum[iX]["iRnum2"] - 1;
+                                    aYRnum[iY]["iRnum2"] = aYRnum[iY]["iRnum2"] - 1;
                                 }
                                 else if (temp["iAns"] == 0 && temp["iFrame"] == 2)
                                 {
                                     iWNum--;
                                 }
-                                aNo[lenX][lenY] = 0;
+                                aNo[iX][iY] = 0;
                                 temp["iFrame"] = 1;
                                 temp["iXFrame"] = 1;
 
-                                drawDotX(1, lenX, lenY);
+                                drawDotX(1, iX, iY);
                             }
 
                             sendData2.Add(new Dictionary<string, int>() 
                                 { 
-                                {"iX", lenX },
-                                {"iY", lenY },
+                                {"iX", iX },
+                                {"iY", iY },
                                 { "iFrame", temp["iFrame"] },
                                 { "iXFrame", temp["iXFrame"] },
-                                { "iNo", aNo[lenX][lenY] },
+                                { "iNo", aNo[iX][iY] },
                                 });
                         }
                     }
@@ -3715,12 +3710,12 @@ public class GameSceneManager : MonoBehaviour
                     // may auto-X. All of them share one aXCheck so the automatic X records end up
                     // in this step's undo entry only once.
                     aXCheck = new List<string>();
-                    for (i = 0; i < lens; i++)
+                    for (i = 0; i < iLen; i++)
                     {
-                        lenX = arrF[i][0];
-                        lenY = arrF[i][1];
+                        iX = arrF[i][0];
+                        iY = arrF[i][1];
                         
-                        ShowPuzzleNum2(lenX, lenY, 1);
+                        ShowPuzzleNum2(iX, iY, 1);
                     }
                     aXCheck = new List<string>();
 
@@ -3732,50 +3727,50 @@ public class GameSceneManager : MonoBehaviour
 
     /// <summary>
     /// Paints one cell onto the two board textures. Type 1 clears the cell, 2 draws a white X, 3
-    /// draws a red X for a wrong fill, and 4 shows the filled colour. ic is the grid row and ir the
-    /// grid column. Textures count rows from the bottom, so row ic is drawn at iCol - 1 - ic. For
-    /// example, on a 10-grid row 0 lands at texture row 9.
+    /// draws a red X for a wrong fill, and 4 shows the filled colour. iRow is the grid row and
+    /// iColumn the grid column. Textures count rows from the bottom, so row iRow is drawn at
+    /// iCol - 1 - iRow. For example, on a 10-grid row 0 lands at texture row 9.
     /// </summary>
-    void drawDotX(int iType, int ic, int ir)
+    void drawDotX(int iType, int iRow, int iColumn)
     {
         if (iType == 1)
         {
-            texDot.SetPixel(ir, iCol - 1 - ic, Color.clear);
+            texDot.SetPixel(iColumn, iCol - 1 - iRow, Color.clear);
             texDot.Apply();
             // texXImg always stays at the unzoomed pixel size, so offsets use iCellSizeOri and not
             // iCellSize. Zoom only stretches the RectTransform, and using the current iCellSize
             // would write out of range while zoomed.
-            texXImg.SetPixels(ir * iCellSizeOri, (iCol - 1 - ic) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorEmpty);
+            texXImg.SetPixels(iColumn * iCellSizeOri, (iCol - 1 - iRow) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorEmpty);
             texXImg.Apply();
         }
         else if (iType == 2)
         {
-            texDot.SetPixel(ir, iCol - 1 - ic, Color.clear);
+            texDot.SetPixel(iColumn, iCol - 1 - iRow, Color.clear);
             texDot.Apply();
-            texXImg.SetPixels(ir * iCellSizeOri, (iCol - 1 - ic) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorXwhite);
+            texXImg.SetPixels(iColumn * iCellSizeOri, (iCol - 1 - iRow) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorXwhite);
             texXImg.Apply();
         }
         else if (iType == 3)
         {
             // A red X leaves texDot as it is, so a wrong cell shows only the X image and no fill
             // colour.
-            texXImg.SetPixels(ir * iCellSizeOri, (iCol - 1 - ic) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorXred);
+            texXImg.SetPixels(iColumn * iCellSizeOri, (iCol - 1 - iRow) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorXred);
             texXImg.Apply();
         }
         else if (iType == 4)
         {
-            texXImg.SetPixels(ir * iCellSizeOri, (iCol - 1 - ic) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorEmpty);
+            texXImg.SetPixels(iColumn * iCellSizeOri, (iCol - 1 - iRow) * iCellSizeOri, iCellSizeOri, iCellSizeOri, colorEmpty);
             texXImg.Apply();
 
             if (GameManager.Instance.iMode == 1)
             {
                 // Normal mode takes each cell's colour from aMapColor[row][col], while story mode
                 // always fills black.
-                texDot.SetPixel(ir, iCol - 1 - ic, GameManager.Instance.aMapColor[ic][ir]);
+                texDot.SetPixel(iColumn, iCol - 1 - iRow, GameManager.Instance.aMapColor[iRow][iColumn]);
             }
             else
             {
-                texDot.SetPixel(ir, iCol - 1 - ic, Color.black);
+                texDot.SetPixel(iColumn, iCol - 1 - iRow, Color.black);
             }
             texDot.Apply();
         }
