@@ -42,11 +42,10 @@ public class DragPen : MonoBehaviour,IBeginDragHandler,IDragHandler
         if (sMode == string.Empty) { return; }
 
         vecRp = rt.localPosition;
-        int ix;
         // Rows grow downward, so y is negated. With iCellSize 40 and local y -90, iy = 2 and the
         // 1-based row is 3.
         int iy = -(int)(vecRp.y / gm.iCellSize);
-        ix = (int)(vecRp.x / gm.iCellSize);
+        int ix = (int)(vecRp.x / gm.iCellSize);
 
         iXOld = ix;
         iYOld = iy;
@@ -244,8 +243,7 @@ public class DragPen : MonoBehaviour,IBeginDragHandler,IDragHandler
     public void SetPos(int ix,int iy)
     {
         // Centre of a 1-based cell; cell (1,1) with size 40 is (20, -20).
-        Vector3 vec = new Vector3((ix-1)* gm.iCellSize+gm.iCellSize/2, -(iy-1)* gm.iCellSize- gm.iCellSize / 2,0);
-        rt.localPosition = vec;
+        rt.localPosition = new Vector3((ix-1)* gm.iCellSize+gm.iCellSize/2, -(iy-1)* gm.iCellSize- gm.iCellSize / 2,0);
     }
 
     public void SetMode(string mode)

@@ -15,10 +15,8 @@ public class LineBg : MonoBehaviour {
         this.transform.parent.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(width * cellSize, width * cellSize);
         Gradient gradient = new Gradient();
         Gradient gradient2 = new Gradient();
-        Color newWhite = Color.white;
-        Color newWhite2 = Color.white;        
-        gradient.SetKeys(new GradientColorKey[] { new GradientColorKey(newWhite, 1f) }, new GradientAlphaKey[] { new GradientAlphaKey(0.2f, 1f) });
-        gradient2.SetKeys(new GradientColorKey[] { new GradientColorKey(newWhite2, 1f) }, new GradientAlphaKey[] { new GradientAlphaKey(0.5f, 1f) });
+        gradient.SetKeys(new GradientColorKey[] { new GradientColorKey(Color.white, 1f) }, new GradientAlphaKey[] { new GradientAlphaKey(0.2f, 1f) });
+        gradient2.SetKeys(new GradientColorKey[] { new GradientColorKey(Color.white, 1f) }, new GradientAlphaKey[] { new GradientAlphaKey(0.5f, 1f) });
 
         // Uses <= so that a grid with N cells gets N + 1 boundary lines.
         for (int a = 0; a <= width; a++)

@@ -129,7 +129,7 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         // Sections per side are the region height over the section image size; only 5, 6, 8 and 9
         // have a cover texture.
         iSplit = GameManager.Instance.sDataList[GameManager.Instance.iChap][iPage].iH / iImgSize;
-        Color[] black5 = GameManager.Instance.texAlpha.GetPixels(0, 0, iImgSize, iImgSize);
+        Color[] colorEmpty = GameManager.Instance.texAlpha.GetPixels(0, 0, iImgSize, iImgSize);
 
         txtSize.text = iImgSize + "x" + iImgSize;
         txtName.text = GameManager.Instance.storyData[GameManager.Instance.iChap][iPage][GameManager.Instance.systemLan + "_Subject"];
@@ -147,7 +147,7 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
         if (texLine != null) Destroy(texLine);
         texLine = new Texture2D(iMapSize, iMapSize, TextureFormat.ARGB32, false);
-        Color[] line5 = GameManager.Instance.texAlpha.GetPixels(0, 0, iBlockSize, iBlockSize);
+        Color[] colorEmptyBlock = GameManager.Instance.texAlpha.GetPixels(0, 0, iBlockSize, iBlockSize);
         // For other split counts the cover texture keeps its earlier value, or null on the first
         // page shown.
         if (iSplit == 5)
@@ -239,11 +239,11 @@ public class StoryList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                         {
                             // Cleared sections keep the picture and get the line cell; others are
                             // blacked out and covered.
-                            texLine.SetPixels(y * iBlockSize, iMapSize - (x + 1) * iBlockSize, iBlockSize, iBlockSize, line5);
+                            texLine.SetPixels(y * iBlockSize, iMapSize - (x + 1) * iBlockSize, iBlockSize, iBlockSize, colorEmptyBlock);
                         }
                         else
                         {
-                            tex.SetPixels(y * iImgSize, iWidth - (x + 1) * iImgSize, iImgSize, iImgSize, black5);
+                            tex.SetPixels(y * iImgSize, iWidth - (x + 1) * iImgSize, iImgSize, iImgSize, colorEmpty);
                             texLine.SetPixels(y * iBlockSize, iMapSize - (x + 1) * iBlockSize, iBlockSize, iBlockSize, texQue.GetPixels());
                             if (bSave && cnt.ToString() == saveSection)
                             {
