@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J5, J6 and J10-J20 in normal mode: set select, puzzle list, the board and its play modes, result.</summary>
+/// <summary>Normal mode: set select, puzzle list, the board and its play modes, result.</summary>
 public class NormalTests
 {
     /// <summary>A booted game (guide seen) with the puzzle open.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J1-J4: boot, main menu, how-to guide and options, driven through the host.</summary>
+/// <summary>Boot, main menu, how-to guide and options, driven through the host.</summary>
 public class StartTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J7-J9 and the story side of J10 and J19: chapters, stage pages, the book and story progress.</summary>
+/// <summary>Story mode: chapters, stage pages, the book and story progress.</summary>
 public class StoryTests
 {
     static Play.Session OpenChapter(int chapter, params (string, object)[] prefs)
