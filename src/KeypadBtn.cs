@@ -264,10 +264,6 @@ public class KeypadBtn : MonoBehaviour {
                 
                 gm.SetZoomPageMove();                
             }
-            else
-            {
-                CancelInvoke();
-            }
 
             GameManager.Instance.EffectSoundPlay("BlockTouch");
         }
