@@ -583,9 +583,9 @@ public class GameManager : MonoBehaviour
 		// remaining 29 pixels are never used.
 		iSplit = iW / iPuzzleSize;							// 조각 개수
 
-		// This turns the 1-based iSection into a row and a column, filled left to
-		// right. For example, with iSplit 12, section 14 gives row 1 and column 1. iSection must
-		// be between 1 and iSplit squared.
+		// This turns the 1-based iSection into a row and a column, filled left to right. For
+		// example, with iSplit 12, section 14 gives row 1 and column 1. iSection must be between 1
+		// and iSplit squared.
 		iRow = (iSection - 1) / iSplit;
 		iCol = (iSection - 1) % iSplit;
 
